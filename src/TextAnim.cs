@@ -246,7 +246,7 @@ public class TextAnim : SceneBehaviour
 
         // Only the current character uses this in-between alpha; e.g. halfway through a step it is
         // 127.
-        byte alpha = (byte)Mathf.Lerp(0.0f, (float)workColor, rate);
+        byte alpha = (byte)Mathf.Lerp(0.0f, 255.0f, rate);
 
         string changeText = "";
         if (animType == ETextAnimType.FADEIN)

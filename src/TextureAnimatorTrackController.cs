@@ -123,9 +123,9 @@ public class TextureAnimatorTrackController : SceneBehaviour, ITimeControl
             _resIndex = _resIndex + 1;
         }
 
-        // Forward playback stops advancing two frames before the end and then stays on the last
-        // frame; e.g. with 10 frames, reaching index 8 pins it to 9.
-        if (!_isReverse && _resIndex >= _resFileNum - 2)
+        // Forward playback stays on the last frame once it passes it; e.g. with 10 frames, stepping
+        // past index 9 pins it to 9.
+        if (!_isReverse && _resIndex >= _resFileNum)
         {
             _resIndex = _resFileNum - 1;
             return;
