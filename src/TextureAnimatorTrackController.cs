@@ -74,12 +74,12 @@ public class TextureAnimatorTrackController : SceneBehaviour, ITimeControl
                 if (sprite != null)
                 {
                     // The same sprite can be seen again on later polls, so it is added only once;
-                    // num counts only sprites added on this call.
+                    // num counts every sprite that has arrived so far.
                     if( !_spriteList.Contains(sprite) )
                     {
                         _spriteList.Add(sprite);
-                        num++;
                     }
+                    num++;
                 }
             }
         }

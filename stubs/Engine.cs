@@ -241,10 +241,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Destroys every object, as unloading the scene does.
+        /// Destroys every object and drops the requests still loading, as unloading the scene does.
         /// </summary>
         public static void Clear()
         {
+            ResourceRequest.s_LastFrame = -1;
             foreach (var go in s_Objects.ToList())
             {
                 Object.Destroy(go);

@@ -156,7 +156,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// path names a file without its extension; the request is done from the next frame on.
+        /// path names a file without its extension; the loader finishes one request a frame, in the
+        /// order they were made, so one made with none waiting is done from the next frame on.
         /// </summary>
         public static ResourceRequest LoadAsync<T>(string path) where T : Object
         {
@@ -184,7 +185,8 @@ namespace UnityEngine
 
     public class ResourceRequest
     {
-        readonly int m_Frame = Time.frameCount;
+        internal static int s_LastFrame = -1;
+        readonly int m_Frame = s_LastFrame = System.Math.Max(Time.frameCount, s_LastFrame + 1);
 
         public Object asset { get; }
         public bool isDone => Time.frameCount > m_Frame;

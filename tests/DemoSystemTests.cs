@@ -226,8 +226,8 @@ public class DemoSystemTests : System.IDisposable
         var captions = NewCaptions("AB,0.5\n", timeline);
         NewOverlay("Overlay", false, timeline.CreateTrack("Overlay Track"));
 
-        // Resources requested in the first frame are ready from the next one.
-        Engine.RunFrame(0.25f);
+        // The five resources requested in the first frame arrive one a frame, the last in the sixth.
+        RunFrames(5, 0.25f);
         Assert.False(captions.activeSelf);
         Engine.RunFrame(0.25f);
         Assert.True(captions.activeSelf);
@@ -243,7 +243,8 @@ public class DemoSystemTests : System.IDisposable
         var forward = NewOverlay("Forward", false, timeline.CreateTrack("Forward Track"));
         var reverse = NewOverlay("Reverse", true, timeline.CreateTrack("Reverse Track"));
 
-        Engine.RunFrame(1f);
+        // The eight sprites arrive over eight polls; the timeline plays once all have.
+        RunFrames(8, 1f);
         var forwardNames = new List<string>();
         var reverseNames = new List<string>();
         for (int i = 0; i < 5; i++)
