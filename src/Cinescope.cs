@@ -40,7 +40,7 @@ public class Cinescope : SingletonMonoBehaviour<Cinescope>
             // The top bar is centred half a bar below the top edge; e.g. with a 720 px screen and
             // _Height 80, y = 360 - 40 = 320.
             Uprt.localPosition = new Vector3(0, (Screen.height * 0.5f) - (_Height * 0.5f), 0);
-            Uprt.sizeDelta = new Vector2((float)Screen.width, _Height);
+            Uprt.sizeDelta = new Vector2(Screen.width, _Height);
         }
 
         {
@@ -54,7 +54,7 @@ public class Cinescope : SingletonMonoBehaviour<Cinescope>
             RectTransform Downrt = goDown.GetComponent<RectTransform>();
             // The bottom bar mirrors the top one: with the same values, y = -360 + 40 = -320.
             Downrt.localPosition = new Vector3(0, (-Screen.height * 0.5f) + (_Height * 0.5f), 0);
-            Downrt.sizeDelta = new Vector2((float)Screen.width, _Height);
+            Downrt.sizeDelta = new Vector2(Screen.width, _Height);
         }
     }
 }

@@ -83,8 +83,7 @@ public class TextAnim : SceneBehaviour
         {
             GetComponent<TextMeshProUGUI>().text = "";
             GetComponent<RectTransform>().localScale = Vector3.one;
-            Color col = GetComponent<TextMeshProUGUI>().color;
-            currentColor = col;
+            currentColor = GetComponent<TextMeshProUGUI>().color;
             currentColor.a = 0.0f;
             // Color32 gives byte channels, so each tag is eight hex digits, RRGGBBAA.
             Color32 color32 = currentColor;
@@ -97,8 +96,7 @@ public class TextAnim : SceneBehaviour
 
         if (animType == ETextAnimType.FADEOUT)
         {
-            Color col = GetComponent<TextMeshProUGUI>().color;
-            currentColor = col;
+            currentColor = GetComponent<TextMeshProUGUI>().color;
             Color32 color32 = currentColor;
             // Fade-out walks backwards from the last character.
             currentIndex = outputText.Length - 1;
@@ -128,7 +126,7 @@ public class TextAnim : SceneBehaviour
         char randomChar = (char)Random.Range(0, 32);
         // Only the current position shows a random letter; earlier positions are already fixed and
         // later ones stay blank.
-        array[currentIndex] = (char)((int)'A' + randomChar);
+        array[currentIndex] = (char)('A' + randomChar);
 
         string changeText = new string(array);
         GetComponent<TextMeshProUGUI>().text = changeText;

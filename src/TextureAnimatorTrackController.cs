@@ -25,7 +25,7 @@ public class TextureAnimatorTrackController : SceneBehaviour, ITimeControl
     {
         // Only the count is kept here; the sprites themselves are loaded asynchronously in
         // ResourceLoad.
-        var resData = UnityEngine.Resources.LoadAll<Sprite>("Texture/Overlays") as UnityEngine.Object[];
+        var resData = UnityEngine.Resources.LoadAll<Sprite>("Texture/Overlays");
         _resFileNum = resData.Length;
 
         if (_isReverse)
