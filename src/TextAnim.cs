@@ -120,15 +120,15 @@ public class TextAnim : SceneBehaviour
             return;
         }
 
-        char[] array = dispText.ToCharArray();
+        char[] changeChars = dispText.ToCharArray();
         // The letter is A plus 0 to 31, so it can also land on the six symbols after Z and on
         // lowercase a to f.
         char randomChar = (char)Random.Range(0, 32);
         // Only the current position shows a random letter; earlier positions are already fixed and
         // later ones stay blank.
-        array[currentIndex] = (char)('A' + randomChar);
+        changeChars[currentIndex] = (char)('A' + randomChar);
 
-        string changeText = new string(array);
+        string changeText = new string(changeChars);
         GetComponent<TextMeshProUGUI>().text = changeText;
 
         changeTime -= Time.deltaTime;
@@ -136,9 +136,9 @@ public class TextAnim : SceneBehaviour
         // moves to the next one.
         if (changeTime <= 0.0f)
         {
-            char[] array2 = dispText.ToCharArray();
-            array2[currentIndex] = outputText[currentIndex];
-            dispText = new string(array2);
+            char[] dispChars = dispText.ToCharArray();
+            dispChars[currentIndex] = outputText[currentIndex];
+            dispText = new string(dispChars);
             changeTime = _ChangeTime;
             currentIndex++;
 
@@ -221,25 +221,25 @@ public class TextAnim : SceneBehaviour
         }
 
         currentColor = GetComponent<TextMeshProUGUI>().color;
-        Color32 color32_ = currentColor;
+        Color32 currentColor32 = currentColor;
 
         float rate = 0.0f;
-        byte workColor = 0;
-        byte workColor2 = 0;
+        byte doneAlpha = 0;
+        byte waitAlpha = 0;
 
         if (animType == ETextAnimType.FADEIN)
         {
             // rate goes from 0 to 1 over each step; fade-out uses the reverse so the current
             // character goes from opaque to clear.
             rate = (_ChangeTime - changeTime) / _ChangeTime;
-            workColor = 255;
-            workColor2 = 0;
+            doneAlpha = 255;
+            waitAlpha = 0;
         }
         else if (animType == ETextAnimType.FADEOUT)
         {
             rate = 1.0f - (_ChangeTime - changeTime) / _ChangeTime;
-            workColor = 0;
-            workColor2 = 255;
+            doneAlpha = 0;
+            waitAlpha = 255;
         }
 
         // Only the current character uses this in-between alpha; e.g. halfway through a step it is
@@ -253,17 +253,17 @@ public class TextAnim : SceneBehaviour
             {
                 if (j < currentIndex)
                 {
-                    changeText += string.Format("<color=#{0:X2}{1:X2}{2:X2}{3:X2}>", color32_.r, color32_.g, color32_.b, workColor
+                    changeText += string.Format("<color=#{0:X2}{1:X2}{2:X2}{3:X2}>", currentColor32.r, currentColor32.g, currentColor32.b, doneAlpha
                         ) + outputText[j].ToString() + "</color>";
                 }
                 else if (j == currentIndex)
                 {
-                    changeText += string.Format("<color=#{0:X2}{1:X2}{2:X2}{3:X2}>", color32_.r, color32_.g, color32_.b, alpha
+                    changeText += string.Format("<color=#{0:X2}{1:X2}{2:X2}{3:X2}>", currentColor32.r, currentColor32.g, currentColor32.b, alpha
                         ) + outputText[j].ToString() + "</color>";
                 }
                 else
                 {
-                    changeText += string.Format("<color=#{0:X2}{1:X2}{2:X2}{3:X2}>", color32_.r, color32_.g, color32_.b, workColor2
+                    changeText += string.Format("<color=#{0:X2}{1:X2}{2:X2}{3:X2}>", currentColor32.r, currentColor32.g, currentColor32.b, waitAlpha
                         ) + outputText[j].ToString() + "</color>";
                 }
             }
@@ -274,17 +274,17 @@ public class TextAnim : SceneBehaviour
             {
                 if (j < currentIndex)
                 {
-                    changeText += string.Format("<color=#{0:X2}{1:X2}{2:X2}{3:X2}>", color32_.r, color32_.g, color32_.b, workColor2
+                    changeText += string.Format("<color=#{0:X2}{1:X2}{2:X2}{3:X2}>", currentColor32.r, currentColor32.g, currentColor32.b, waitAlpha
                         ) + outputText[j].ToString() + "</color>";
                 }
                 else if (j == currentIndex)
                 {
-                    changeText += string.Format("<color=#{0:X2}{1:X2}{2:X2}{3:X2}>", color32_.r, color32_.g, color32_.b, alpha
+                    changeText += string.Format("<color=#{0:X2}{1:X2}{2:X2}{3:X2}>", currentColor32.r, currentColor32.g, currentColor32.b, alpha
                         ) + outputText[j].ToString() + "</color>";
                 }
                 else
                 {
-                    changeText += string.Format("<color=#{0:X2}{1:X2}{2:X2}{3:X2}>", color32_.r, color32_.g, color32_.b, workColor
+                    changeText += string.Format("<color=#{0:X2}{1:X2}{2:X2}{3:X2}>", currentColor32.r, currentColor32.g, currentColor32.b, doneAlpha
                         ) + outputText[j].ToString() + "</color>";
                 }
             }

@@ -65,7 +65,7 @@ public class TextureAnimatorTrackController : SceneBehaviour, ITimeControl
         // never held up.
         if (_frameImage == null || _resFileNum <= 0) return true;
 
-        int num = 0;
+        int loadedNum = 0;
         foreach (var req in _resReqList)
         {
             if (req.isDone == true)
@@ -74,19 +74,19 @@ public class TextureAnimatorTrackController : SceneBehaviour, ITimeControl
                 if (sprite != null)
                 {
                     // The same sprite can be seen again on later polls, so it is added only once;
-                    // num counts every sprite that has arrived so far.
+                    // loadedNum counts every sprite that has arrived so far.
                     if( !_spriteList.Contains(sprite) )
                     {
                         _spriteList.Add(sprite);
                     }
-                    num++;
+                    loadedNum++;
                 }
             }
         }
 
         // The request list is dropped once every sprite has arrived; the list order follows the
         // order the requests were made.
-        if (num >= _resFileNum)
+        if (loadedNum >= _resFileNum)
         {
             if (_resReqList != null)
             {
