@@ -36,8 +36,6 @@ public class Fader : SingletonMonoBehaviour<Fader>
 
         Canvas canvas = _fadeCanvas.AddComponent<Canvas>();
         canvas.renderMode = RenderMode.ScreenSpaceOverlay;
-        // Only the alpha of this colour changes later, so _FadeColor must be set before Awake
-        // runs.
         canvas.sortingOrder = _sortLayer;
         _fadeCanvas.AddComponent<CanvasScaler>();
         _fadeCanvas.GetComponent<CanvasScaler>().uiScaleMode = CanvasScaler.ScaleMode.ScaleWithScreenSize;
@@ -46,6 +44,8 @@ public class Fader : SingletonMonoBehaviour<Fader>
         GameObject image = new GameObject("Image");
         image.transform.SetParent(_fadeCanvas.transform, false);
         Image imagePanel = image.AddComponent<Image>();
+        // Only the alpha of this colour changes later, so _FadeColor must be set before Awake
+        // runs.
         imagePanel.color = _FadeColor;
         image.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, Screen.height);
 
